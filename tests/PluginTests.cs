@@ -79,8 +79,9 @@ public class PluginTests : ILog, IOperationService, INotificationService
         logger.Error(new Exception("boom"), "failed at {Value}", 1.5);
         logger.Error("error");
         logger.Information("info");
-        logger.Fatal("fatal");
+        logger.Fatal(new Exception("crash"), "fatal");
+        logger.Warning("warn");
 
-        Assert.Equal(new[] { "Error failed at 1,5 boom", "Error error", "Info info", "Warn fatal" }, entries);
+        Assert.Equal(new[] { "Error failed at 1,5 boom", "Error error", "Info info", "Error fatal crash", "Warn warn" }, entries);
     }
 }

@@ -18,9 +18,8 @@ public class IikoSink : ILogEventSink
     {
         var message = logEvent.RenderMessage(_formatProvider);
 
-        // Only Error is mapped to the host's error log; Fatal is not Error here, so it falls
-        // through with Debug and Verbose to Warn.
-        if (logEvent.Level == LogEventLevel.Error && logEvent.Exception is not null)
+        // Error and Fatal go to the host's error log; Warning, Debug and Verbose fall through to Warn.
+        if (logEvent.Level >= LogEventLevel.Error && logEvent.Exception is not null)
         {
             // The exception goes with the message only when one is attached; otherwise the next
             // branch logs the text alone.
@@ -28,7 +27,7 @@ public class IikoSink : ILogEventSink
             return;
         }
 
-        if (logEvent.Level == LogEventLevel.Error)
+        if (logEvent.Level >= LogEventLevel.Error)
         {
             PluginContext.Log.Error(message);
             return;
