@@ -125,8 +125,7 @@ namespace Plugin
             {
                 try
                 {
-                    IDisposable subscription = subscriptions.Pop();
-                    subscription.Dispose();
+                    subscriptions.Pop().Dispose();
                 }
                 catch (InvalidComObjectException)
                 {
